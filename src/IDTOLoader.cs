@@ -1,0 +1,6 @@
+/// <summary>
+/// Lets a type load its data from string arguments.
+/// </summary>
+public interface IDTOLoader {
+	void LoadDTO (string []args);
+}

@@ -1,0 +1,92 @@
+/*
+ * At start, builds a WorldLayers root, hands it to the generator, and under it creates one child
+ * per World.RealLayers name holding a 10 by 6 grid of collider cells. Each cell gets one chunk per
+ * sublayer with its tile material, and cells of the first layer also get shadow copies.
+ */
+using UnityEngine;
+
+public class WorldSetup : MonoBehaviour {
+
+    public GameObject chunk;
+    public GameObject colliderPrefab;
+    public Material[] tiles_page;
+    public Material[] tiles_page_shadow;
+
+    [SerializeField] private Generator generator;
+
+    private Vector3 shadowOffset;
+
+	void Start () {
+        string[] layerNames = System.Enum.GetNames(typeof(World.RealLayers));
+        string[] subLayerNames = System.Enum.GetNames(typeof(World.SubLayer));
+        int LayerWidth = 10;
+        int LayerHeight = 6;
+        int tileSize = 320;
+
+		shadowOffset = new Vector3(5f, -5f, 50f);
+
+        GameObject go = new GameObject();
+        go.transform.name = "WorldLayers";
+        Transform wl = go.transform;
+        generator.WorldLayers = go;
+
+        for (int i = 0; i < layerNames.Length; i++)
+        {
+            go = new GameObject();
+            go.transform.name = layerNames[i];
+            go.transform.SetParent(wl);
+            World.RealLayers layer = (World.RealLayers)i;
+            Transform tempLayer = go.transform;
+            // Layers are stacked 100 apart in depth: layer 0 sits at z 100, layer 2 at z 300.
+            tempLayer.position = new Vector3(tempLayer.position.x, tempLayer.position.y, i * 100 + 100);
+
+            for (int y = 0; y < LayerHeight; y++)
+            {
+                for (int x = 0; x < LayerWidth; x++)
+                {
+
+                    go = Instantiate(colliderPrefab) as GameObject;
+                    go.transform.name = "x_" + x + " y_" + y;
+                    go.transform.SetParent(tempLayer);
+                    // Uses the Unity layer whose name matches the enum entry.
+                    go.layer = LayerMask.NameToLayer(layerNames[i]);
+                    // Cells are 320 apart, so a layer spans 3200 by 1920; the half-tile offset
+                    // makes each box cover its cell from the cell's bottom-left corner.
+                    go.transform.localPosition = new Vector3(x * tileSize, y * tileSize, 0);
+                    BoxCollider2D bc2 = go.GetComponent<BoxCollider2D>();
+                    bc2.size = new Vector2(tileSize, tileSize);
+                    bc2.offset = new Vector2(tileSize * 0.5f, tileSize * 0.5f);
+                    Transform tempChunk = go.transform;
+
+                    for (int i2 = 0; i2 < subLayerNames.Length; i2++)
+                    {
+                        go = Instantiate(chunk) as GameObject;
+                        go.name = subLayerNames[i2];
+                        go.transform.SetParent(tempChunk);
+                        go.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+                        go.GetComponent<Renderer>().material = tiles_page[i2];
+                        Chunk chunkComp = go.GetComponent<Chunk>();
+                        chunkComp.Layer = layer;
+                        // The sublayer value is the index plus one, and tiles_page needs a
+                        // material for every sublayer name.
+                        chunkComp.SLayer = (World.SubLayer)(i2 + 1);
+                    }
+					// Only the first layer gets shadows, shifted by (5, -5, 50) and using the
+					// shadow materials.
+					if (i == 0) {
+						for (int i2 = 0; i2 < subLayerNames.Length; i2++) {
+							go = Instantiate (chunk) as GameObject;
+							go.name = subLayerNames [i2] + "_shadow";
+							go.transform.SetParent (tempChunk);
+							go.transform.localPosition = shadowOffset;
+							go.GetComponent<Renderer> ().material = tiles_page_shadow [i2];
+							Chunk chunkComp = go.GetComponent<Chunk> ();
+							chunkComp.Layer = layer;
+							chunkComp.SLayer = (World.SubLayer)(i2 + 1);
+						}
+					}
+                }
+            }
+        }
+    }
+}
