@@ -93,7 +93,7 @@ public class EquipmentAnimator : MonoBehaviour
     {
         switch (equipmentItem.CurrentEquipment.AnimType)
         {
-            case Equipment.AnimationType.Normal:
+            case Equipment.AnimationType.normal:
                 SetNextNormalTexture(equipmentItem);
                 break;
         }

@@ -61,7 +61,7 @@ public class EquipmentItem : MonoBehaviour
                     {
                         secondPiece.CurrentEquipment = new Equipment(currentEquipment, currentEquipment.X, System.Convert.ToByte(currentEquipment.Y + 1));
                     }
-                    else if (currentEquipment.Type == Equipment.eType.body || currentEquipment.Type == Equipment.eType.hat)
+                    else if (currentEquipment.Type == Equipment.eType.shirt || currentEquipment.Type == Equipment.eType.hat)
                     {
                         secondPiece.CurrentEquipment = new Equipment(currentEquipment, (byte)(currentEquipment.X + 1), currentEquipment.Y);
                     }

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+static class FittingRoomScene
+{
+    public static void Build()
+    {
+    }
+}

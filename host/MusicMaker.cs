@@ -1,0 +1,8 @@
+using UnityEngine;
+
+static class MusicMakerScene
+{
+    public static void Build()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+static class WorldPlannerScene
+{
+    public static void Build()
+    {
+    }
+}
