@@ -101,13 +101,13 @@ public class Generator : MonoBehaviour {
 	}
 
 	public void MoveActiveMarker (Vector3 newPosition) {
+		this.activeMarker.transform.position = newPosition * 32f;
 
 		if (this.firstMarker.activeInHierarchy 
 			&& this.secondMarker.activeInHierarchy) {
 			
 			RefreshMarkedArea ();
 		}
-		this.activeMarker.transform.position = newPosition * 32f;
 	}
 
 	private void RefreshMarkedArea () {

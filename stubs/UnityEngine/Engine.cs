@@ -102,16 +102,24 @@ namespace UnityEngine
             return objects.Where(g => !g.destroyed && !g.IsPrefab);
         }
 
-        /// <summary>The object at PATH: names from a root object joined by '/'.</summary>
+        /// <summary>The object at PATH: names from a root object joined by '/'; NAME[N] is the N-th of that name.</summary>
         public static GameObject Find(string path)
         {
-            string[] names = path.Split('/');
-            Transform t = Roots().FirstOrDefault(g => g.name == names[0])?.transform;
-            for (int i = 1; i < names.Length && t != null; i++)
+            IEnumerable<Transform> level = Roots().Select(g => g.transform);
+            Transform t = null;
+            foreach (string segment in path.Split('/'))
             {
-                t = t.children.FirstOrDefault(c => c.name == names[i]);
+                string name = segment;
+                int n = 0, open = segment.LastIndexOf('[');
+                if (open > 0 && segment.EndsWith("]") && int.TryParse(segment.Substring(open + 1, segment.Length - open - 2), out n))
+                {
+                    name = segment.Substring(0, open);
+                }
+                t = level.Where(c => c.name == name).Skip(n).FirstOrDefault();
+                if (t == null) return null;
+                level = t.children;
             }
-            return t?.gameObject;
+            return t.gameObject;
         }
 
         public static void SetKey(KeyCode key, bool held)
