@@ -63,13 +63,7 @@ static class MenuScene
         Engine.Find("Canvas/Menu/Shop").GetComponent<Button>().onClick.AddPersistentListener(iap, nameof(IAP.InitializeOpenIAB));
         Make.Button("Exit", menu.transform, bm, nameof(ButtonManager.ExitApp));
 
-        GameObject side = Make.UI("Side", canvas, 400, 720, typeof(SidePanel));
-        RectTransform sidePanel = (RectTransform)Make.UI("Panel", side.transform, 400, 720).transform;
-        sidePanel.anchoredPosition = new Vector2(-272, 0);
-        Make.Set(side.GetComponent<SidePanel>(), "sidePanel", sidePanel);
-        Make.Set(side.GetComponent<SidePanel>(), "openAnchor", Make.UI("Open", side.transform, 10, 10).transform);
-        Button toggle = Make.Button("Toggle", side.transform, side.GetComponent<SidePanel>(), nameof(SidePanel.ToggleSidePanel));
-        Make.Set(side.GetComponent<SidePanel>(), "buttonArrow", Make.UI("Arrow", toggle.transform, 40, 40, typeof(Image)).GetComponent<Image>());
+        Make.SidePanel(canvas);
 
         RectTransform leftMenu = (RectTransform)Make.UI("LeftMenu", canvas, 400, 720).transform;
         leftMenu.position = new Vector3(-272, 360, 0);

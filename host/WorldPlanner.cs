@@ -138,13 +138,7 @@ static class WorldPlannerScene
         Make.Set(fastInventory, "activeItemName", Make.Text("ItemName", canvas, "Empty"));
         Make.Set(player, "fastInventory", fastInventory);
 
-        GameObject side = Make.UI("Side", canvas, 400, 720, typeof(SidePanel));
-        RectTransform sidePanel = (RectTransform)Make.UI("Panel", side.transform, 400, 720).transform;
-        sidePanel.anchoredPosition = new Vector2(-272, 0);
-        Make.Set(side.GetComponent<SidePanel>(), "sidePanel", sidePanel);
-        Make.Set(side.GetComponent<SidePanel>(), "openAnchor", Make.UI("Open", side.transform, 10, 10).transform);
-        Button toggle = Make.Button("Toggle", side.transform, side.GetComponent<SidePanel>(), nameof(SidePanel.ToggleSidePanel));
-        Make.Set(side.GetComponent<SidePanel>(), "buttonArrow", Make.UI("Arrow", toggle.transform, 40, 40, typeof(Image)).GetComponent<Image>());
+        Make.SidePanel(canvas);
 
         WorldPlannerUIManager ui = Make.Obj("UIManager", canvas, typeof(WorldPlannerUIManager)).GetComponent<WorldPlannerUIManager>();
         Button rotation = Make.UI("Rotation", canvas, 60, 60, typeof(Image), typeof(Button)).GetComponent<Button>();

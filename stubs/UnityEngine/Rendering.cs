@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
         public Color backgroundColor;
 
         public static Camera main
@@ -109,7 +108,7 @@ namespace UnityEngine
 
     public class Sprite : Object { }
 
-    public enum TextureFormat { ARGB32, RGBA32, RGB24 }
+    public enum TextureFormat { ARGB32 }
 
     public class Texture : Object
     {

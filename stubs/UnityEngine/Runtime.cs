@@ -14,13 +14,10 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { LinuxPlayer, Android }
-
     public static class Application
     {
         public static string persistentDataPath { get; internal set; }
         public static bool isEditor => false;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 
         public static void Quit()
         {
