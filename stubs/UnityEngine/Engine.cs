@@ -157,7 +157,7 @@ namespace UnityEngine
                 any = false;
                 foreach (MonoBehaviour mb in Behaviours().Where(m => !m.started).ToList())
                 {
-                    if (mb.started || !Runs(mb)) continue;
+                    if (!Runs(mb)) continue;
                     mb.started = true;
                     any = true;
                     Call(mb, "Start");
@@ -264,11 +264,16 @@ namespace UnityEngine
                 }
                 else if (!now && was)
                 {
-                    foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
-                    {
-                        if (mb.awoken && mb.enabled) Call(mb, "OnDisable");
-                    }
+                    Disable(go);
                 }
+            }
+        }
+
+        static void Disable(GameObject go)
+        {
+            foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
+            {
+                if (mb.awoken && mb.enabled) Call(mb, "OnDisable");
             }
         }
 
@@ -292,11 +297,7 @@ namespace UnityEngine
             var tree = Tree(go).ToList();
             foreach (GameObject g in tree)
             {
-                if (!g.activeInHierarchy || g.IsPrefab) continue;
-                foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>())
-                {
-                    if (mb.awoken && mb.enabled) Call(mb, "OnDisable");
-                }
+                if (g.activeInHierarchy && !g.IsPrefab) Disable(g);
             }
             go.transform.parent?.children.Remove(go.transform);
             foreach (GameObject g in tree)

@@ -62,7 +62,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object
         {
             GameObject source = original as GameObject ?? (original as Component).gameObject;
-            GameObject copy = Engine.Copy(source, out Dictionary<Object, Object> map);
+            Engine.Copy(source, out Dictionary<Object, Object> map);
             return (T)map[original];
         }
 
