@@ -289,6 +289,11 @@ public class Character : MonoBehaviour
         if (System.IO.File.Exists(path))
         {
             System.IO.File.Delete(path);
+            path = Application.persistentDataPath + "/GttCharacters/" + name + "_thumb.png";
+            if (System.IO.File.Exists(path))
+            {
+                System.IO.File.Delete(path);
+            }
         }
         else
         {

@@ -55,7 +55,7 @@ public class CharacterCreator : MonoBehaviour
         // But not loading a character
         if (!_load)
         {
-            _characterName = _characterNameInput.text;
+            _characterName = _characterNameInput.text.ToUpper();
         }
 
         // Shoddy fix for only sandbox scene as its the only one currently that uses button manager

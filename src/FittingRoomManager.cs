@@ -72,6 +72,8 @@ public class FittingRoomManager : MonoBehaviour
             go.GetComponent<Button>().onClick.AddListener(() => Equip(index));
         }
 
+        GetComponent<Character>().ChangeCharacterColor(GetComponent<Character>().CharacterColor);
+
         CharacterCreator creator = FindObjectOfType<CharacterCreator>();
         if (creator != null)
         {

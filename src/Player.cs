@@ -187,7 +187,7 @@ public class Player : MonoBehaviour {
     public void SetNthItemActive(Text text) {
         string text2 = text.text;
         int @int = System.Convert.ToInt32(text2);
-        activeItem = Items.instance.GetNthItem(@int);
+        SetActiveItem(Items.instance.GetNthItem(@int));
     }
     
     public void SetItemByName(InputField field) {
@@ -197,11 +197,11 @@ public class Player : MonoBehaviour {
     public void SetActiveItem(Item item) {
         activeItem = item;
         fastInventory.SetActiveItem(item);
+        instance.ResetRotation();
         if (activeItem.IsRotable) {
             WorldPlannerUIManager.instance.ShowRotationButton();
         } else {
             WorldPlannerUIManager.instance.HideRotationButton();
-            instance.ResetRotation();
         }
     }
     

@@ -44,7 +44,7 @@ public class SongCreator : MonoBehaviour
     {
         if (!Load)
         {
-            _songName = _songNameInput.text;
+            _songName = _songNameInput.text.ToUpper();
         }
         if (ButtonManager.bm != null)
         {
@@ -92,7 +92,7 @@ public class SongCreator : MonoBehaviour
                 b.onClick.RemoveAllListeners();
                 b.onClick.AddListener(() =>
                 {
-                    _songName = fileName;
+                    _songName = currentLP.WorldName;
                     Load = true;
                     CreateSong();
                 });

@@ -217,9 +217,9 @@ public class TickManager : MonoBehaviour
 
     IEnumerator LoopSong()
     {
+        yield return new WaitForSeconds(60f / BMP);
         if (_isPlaying)
         {
-            yield return new WaitForSeconds(60f / BMP);
             PlayTick(_tickIndex, _ticks[_tickIndex]);
             if (_tickIndex < TICK_COUNT - 1)
             {
@@ -229,10 +229,6 @@ public class TickManager : MonoBehaviour
             {
                 ResetIndex();
             }
-        }
-        else
-        {
-            yield return new WaitForSeconds(60f / BMP);
         }
 
         StopCoroutine(_activeCoroutine);
@@ -353,7 +349,7 @@ public class TickManager : MonoBehaviour
         if (SongName == string.Empty || SongName == null)
         {
             System.DateTime dt = System.DateTime.Now;
-            musicName = string.Concat("Unnamed_", dt.Month, string.Empty, dt.Day, string.Empty, dt.Year, "_", dt.Hour, string.Empty, dt.Minute, string.Empty, dt.Second, string.Empty, dt.Millisecond);
+            musicName = string.Concat("UNNAMED_", dt.Month, string.Empty, dt.Day, string.Empty, dt.Year, "_", dt.Hour, string.Empty, dt.Minute, string.Empty, dt.Second, string.Empty, dt.Millisecond);
         }
         else
         {

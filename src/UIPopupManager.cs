@@ -27,6 +27,7 @@ public class UIPopupManager : MonoBehaviour
         uip.FirstButton.onClick.AddListener(() =>
         {
             World.DeleteWorldByName(fileName);
+            uip.Close();
         });
         uip.SecondButton.onClick.AddListener(() =>
         {

@@ -83,7 +83,7 @@ public class WorldCreator : MonoBehaviour {
 		// text.
 		if (!load && !IsSongWorld)
         {
-            worldName = worldNameInput.text;
+            worldName = worldNameInput.text.ToUpper();
         }
 
 		// Goes through ButtonManager when one exists, otherwise loads the scene directly.
@@ -134,7 +134,7 @@ public class WorldCreator : MonoBehaviour {
 				newWorldButton.onClick.RemoveAllListeners ();
                 newWorldButton.onClick.AddListener(() =>
                 {
-                    WorldName = fileName;
+                    WorldName = currentLP.WorldName;
                     Load = true;
                     IsOld = false;
                     CreateWorld();
@@ -272,7 +272,7 @@ public class WorldCreator : MonoBehaviour {
                 button.onClick.AddListener(() =>
                 {
                     WorldCreator wc = FindObjectOfType<WorldCreator>();
-                    WorldName = fileName;
+                    WorldName = currentLP.WorldName;
                     Load = true;
                     IsOld = true;
                     CreateWorld();

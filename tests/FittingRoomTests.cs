@@ -6,10 +6,10 @@ using Xunit;
 
 public class FittingRoomTests : GameTest
 {
-    void NewCharacter()
+    void NewCharacter(string name = "HERO")
     {
         Start();
-        Create("Characters", "HERO");
+        Create("Characters", name);
         Run("wait 1");
     }
 
@@ -97,6 +97,7 @@ public class FittingRoomTests : GameTest
     public void Skin_colour_follows_the_control_unless_a_mode_covers_it_and_the_background_colour_too()
     {
         NewCharacter();
+        Assert.Equal(Character.CharacterColor, Get<MeshRenderer>("Character/armFront").material.color);
         Run("call Character Character.ChangeCharacterColor #FF0000");
         Assert.Equal(new Color(1, 0, 0, 1), HeadColor);
         Wear("Ninja Mask");
@@ -155,7 +156,7 @@ public class FittingRoomTests : GameTest
     [Fact]
     public void A_saved_character_opens_from_the_list_with_its_colours_and_worn_items()
     {
-        NewCharacter();
+        NewCharacter("hero");
         Wear("T-Shirt");
         Wear("Horse");
         Run("call Character Character.ChangeCharacterColor #FF0000", "call Character FittingRoomManager.ChangeBackgroundColor #00FF00",

@@ -88,6 +88,7 @@ public class MenuTests : GameTest
         Touch("GttCharacters/HERO.mrk");
         Touch("GttCharacters/HERO_thumb.png", new Texture2D(320, 192).EncodeToPNG());
         Touch("GttCharacters/VILLAIN.mrk");
+        Touch("GttCharacters/VILLAIN_thumb.png", new Texture2D(320, 192).EncodeToPNG());
         Start();
         Run("click Canvas/Menu/Characters", "wait 3");
         Assert.Equal("New", Children("Canvas/Characters/List").Last());
@@ -106,6 +107,11 @@ public class MenuTests : GameTest
         Assert.True(System.IO.File.Exists(PathOf("GttCharacters/KNIGHT.mrk")));
         Run("click Canvas/Characters/List/KNIGHT/Remove", "click Canvas/Popup/Window/First");
         Assert.False(System.IO.File.Exists(PathOf("GttCharacters/KNIGHT.mrk")));
+        Assert.False(System.IO.File.Exists(PathOf("GttCharacters/KNIGHT_thumb.png")));
+        Rename("Characters", "VILLAIN", "knight");
+        Assert.Null(Popup);
+        Assert.Equal(new[] { "KNIGHT.mrk", "KNIGHT_thumb.png" },
+            System.IO.Directory.GetFiles(PathOf("GttCharacters")).Select(System.IO.Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
     }
 
     [Fact]
@@ -212,9 +218,9 @@ public class MenuTests : GameTest
         Assert.Equal(14f, ((RectTransform)Find("Canvas/Popup/Window/Content").transform).rect.height);
         Run("click Canvas/Popup/Window/First");
         Assert.False(System.IO.File.Exists(PathOf("GttWorlds/CASTLE.mrk")));
-        Assert.Equal("Are you sure you want to remove the world, CASTLE?", Popup);
+        Assert.Null(Popup);
 
-        Run("click Canvas/Popup/Window/Second", "click Canvas/Worlds/List/FARM/Rename");
+        Run("click Canvas/Worlds/List/FARM/Rename");
         Assert.False(Find("Canvas/Popup/Window/Content/Text").activeSelf);
         Assert.True(Find("Canvas/Popup/Window/Input").activeSelf);
         Assert.True(Find("Canvas/Popup/Window/First").activeSelf);

@@ -69,21 +69,28 @@ public class MusicMakerTests : GameTest
         string[] sounds = played.Split('\n').Where(l => l.StartsWith("audio:")).ToArray();
         Assert.Equal(new[] { "audio: piano 2Bb", "audio: drum 1Tom 1", "audio: bass 1B", "audio: piano 1C#", "audio: piano 1E" }, sounds);
 
+        // The beat that is already waiting when pause or Stop is pressed stays silent.
+        Run("click Canvas/Stop", "click Canvas/PlayPause", "wait 20");
         Assert.DoesNotContain("audio:", Printed("click Canvas/PlayPause", "wait 40"));
-        Run("click Canvas/Stop", "click Canvas/PlayPause");
-        Assert.StartsWith("audio: piano 2Bb", Printed("wait 32").Split('\n').First(l => l.StartsWith("audio:")));
+        Run("click Canvas/PlayPause", "wait 20");
+        Assert.DoesNotContain("audio:", Printed("click Canvas/Stop", "wait 40"));
+        Assert.StartsWith("audio: piano 2Bb", Printed("click Canvas/PlayPause", "wait 32").Split('\n').First(l => l.StartsWith("audio:")));
     }
 
     [Fact]
-    public void A_saved_song_opens_from_the_list_with_its_notes()
+    public void A_saved_song_opens_from_the_list_with_its_notes_also_after_a_rename()
     {
-        NewSong();
+        NewSong("tune");
         Compose();
         Run("click Canvas/Save", "wait 3");
         Assert.Equal("The song was saved successfully.", Popup);
         Run("click Canvas/Back", "wait 2", "click Canvas/Menu/Songs", "wait 2", "click Canvas/Songs/List/TUNE", "wait 2");
         Assert.Equal(Composed, TickText(0));
         Assert.Equal(Tick.SoundType.Bass, Manager.Ticks[0].Notes[7]);
+
+        Run("click Canvas/Back", "wait 2", "click Canvas/Menu/Songs", "wait 2", "click Canvas/Songs/List/TUNE/Rename",
+            "type Canvas/Popup/Window/Input melody", "click Canvas/Popup/Window/First", "click Canvas/Songs/List/MELODY", "wait 2");
+        Assert.Equal(("MELODY", Composed), (Manager.SongName, TickText(0)));
     }
 
     [Fact]
@@ -91,7 +98,7 @@ public class MusicMakerTests : GameTest
     {
         NewSong("\"\"");
         Run("click Canvas/Save", "wait 3");
-        Assert.StartsWith("Unnamed_", Path.GetFileName(Directory.GetFiles(PathOf("GttMusic")).Single()));
+        Assert.StartsWith("UNNAMED_", Path.GetFileName(Directory.GetFiles(PathOf("GttMusic")).Single()));
     }
 
     [Fact]

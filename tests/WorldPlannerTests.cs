@@ -113,6 +113,10 @@ public class WorldPlannerTests : GameTest
         Assert.True(World.w.IsRotated(40, 20, World.RealLayers.block));
         Vector2[] uv = ChunkMesh("block", 4, 2, "second").uv;
         Assert.True(uv[0].x > uv[1].x);
+        Choose("Sign");
+        Assert.True(Find("Canvas/Rotation/Clockwise").activeSelf);
+        Tap(42, 20);
+        Assert.False(World.w.IsRotated(42, 20, World.RealLayers.block));
 
         Choose("Rock");
         Assert.False(Find("Canvas/Rotation").activeSelf);
@@ -165,6 +169,8 @@ public class WorldPlannerTests : GameTest
 
         Run("type Canvas/ItemNumber 4", "click Canvas/SetNth");
         Assert.Equal("Wooden Platform", Player.instance.ActiveItem.Name);
+        Assert.Equal("Wooden Platform", Get<Text>("Canvas/ItemName").text);
+        Assert.Equal((Platform, active), (Get<ItemSetterButton>("Canvas/Fast/Slot0").ID, Get<IconButton>("Canvas/Fast/Slot0").BackgroundColor));
     }
 
     void Mark(int x0, int y0, int x1, int y1)
@@ -231,9 +237,9 @@ public class WorldPlannerTests : GameTest
     }
 
     [Fact]
-    public void A_saved_world_opens_with_its_blocks_rotations_and_weather()
+    public void A_saved_world_opens_with_its_blocks_rotations_and_weather_also_after_a_rename()
     {
-        NewWorld();
+        NewWorld("castle");
         Run("click Canvas/Mode");
         Choose("Wooden Platform");
         Run("click Canvas/Rotation");
@@ -246,6 +252,10 @@ public class WorldPlannerTests : GameTest
         Assert.Equal((Platform, true), (Block(40, 20), World.w.IsRotated(40, 20, World.RealLayers.block)));
         Assert.Equal(2, Get<Weather>("Canvas/Weathers").WeatherIndex);
         Assert.Equal("weather_2", Get<Image>("Canvas/Weathers").sprite.name);
+
+        Run("click Canvas/Back", "wait 2", "click Canvas/Menu/Worlds", "wait 3", "click Canvas/Worlds/List/CASTLE/Rename",
+            "type Canvas/Popup/Window/Input lake", "click Canvas/Popup/Window/First", "click Canvas/Worlds/List/LAKE", "wait 2");
+        Assert.Equal(("LAKE", Platform), (World.w.WorldName, Block(40, 20)));
     }
 
     [Fact]
