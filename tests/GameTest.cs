@@ -73,4 +73,11 @@ public abstract class GameTest : IDisposable
     {
         Run("click Canvas/Menu/" + panel, "type Canvas/" + panel + "/List/New/Name " + name, "click Canvas/" + panel + "/List/New/Create", "wait 2");
     }
+
+    /// <summary>In the open list PANEL: renames ITEM to NEWNAME through the input popup, first closing an alert that is open.</summary>
+    protected void Rename(string panel, string item, string newName)
+    {
+        if (Popup != null) Run("click Canvas/Popup/Window/First");
+        Run($"click Canvas/{panel}/List/{item}/Rename", "type Canvas/Popup/Window/Input " + newName, "click Canvas/Popup/Window/First");
+    }
 }

@@ -56,12 +56,6 @@ public class MenuTests : GameTest
         Assert.False(System.IO.File.Exists(PathOf("Worlds/OLDONE.mrk")));
     }
 
-    void Rename(string panel, string item, string newName)
-    {
-        if (Popup != null) Run("click Canvas/Popup/Window/First");
-        Run($"click Canvas/{panel}/List/{item}/Rename", "type Canvas/Popup/Window/Input " + newName, "click Canvas/Popup/Window/First");
-    }
-
     [Fact]
     public void Renaming_a_world_refuses_an_empty_or_used_name_and_renames_all_its_files()
     {

@@ -88,8 +88,9 @@ public class MusicMakerTests : GameTest
         Assert.Equal(Composed, TickText(0));
         Assert.Equal(Tick.SoundType.Bass, Manager.Ticks[0].Notes[7]);
 
-        Run("click Canvas/Back", "wait 2", "click Canvas/Menu/Songs", "wait 2", "click Canvas/Songs/List/TUNE/Rename",
-            "type Canvas/Popup/Window/Input melody", "click Canvas/Popup/Window/First", "click Canvas/Songs/List/MELODY", "wait 2");
+        Run("click Canvas/Back", "wait 2", "click Canvas/Menu/Songs", "wait 2");
+        Rename("Songs", "TUNE", "melody");
+        Run("click Canvas/Songs/List/MELODY", "wait 2");
         Assert.Equal(("MELODY", Composed), (Manager.SongName, TickText(0)));
     }
 

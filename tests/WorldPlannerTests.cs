@@ -253,8 +253,9 @@ public class WorldPlannerTests : GameTest
         Assert.Equal(2, Get<Weather>("Canvas/Weathers").WeatherIndex);
         Assert.Equal("weather_2", Get<Image>("Canvas/Weathers").sprite.name);
 
-        Run("click Canvas/Back", "wait 2", "click Canvas/Menu/Worlds", "wait 3", "click Canvas/Worlds/List/CASTLE/Rename",
-            "type Canvas/Popup/Window/Input lake", "click Canvas/Popup/Window/First", "click Canvas/Worlds/List/LAKE", "wait 2");
+        Run("click Canvas/Back", "wait 2", "click Canvas/Menu/Worlds", "wait 3");
+        Rename("Worlds", "CASTLE", "lake");
+        Run("click Canvas/Worlds/List/LAKE", "wait 2");
         Assert.Equal(("LAKE", Platform), (World.w.WorldName, Block(40, 20)));
     }
 
