@@ -121,9 +121,8 @@ static class WorldPlannerScene
         Make.Set(inv, "upButton", ScrollButton("Up", inventory.transform, gridParents[0], GridScrollRectHandler._direction.positive));
         Make.Set(inv, "downButton", ScrollButton("Down", inventory.transform, gridParents[0], GridScrollRectHandler._direction.negative));
 
-        Texture[] icons = { tiles[0], tiles[1], tiles[2], tiles[3] };
         FillInventory fill = inventory.GetComponent<FillInventory>();
-        Make.Set(fill, "textures", icons);
+        Make.Set(fill, "textures", tiles);
         Make.Set(fill, "blockParents", new[] { gridParents[0], gridParents[1] });
         Make.Set(fill, "backgroundParent", gridParents[2]);
         Make.Set(fill, "iconButton", Make.Prefab(IconButton("IconButton", null)));

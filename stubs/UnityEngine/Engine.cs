@@ -94,7 +94,7 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> Roots()
         {
-            return Live().Where(g => g.transform.parent == null && !g.isPrefab);
+            return Live().Where(g => g.transform.parent == null);
         }
 
         internal static IEnumerable<GameObject> Live()
@@ -168,7 +168,7 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToList())
             {
                 if (c.done || c.wait is WaitForEndOfFrame) continue;
-                if (c.wait is WaitForSeconds w ? Time.time >= c.until : c.frame < Frame) Step(c);
+                if (c.wait is WaitForSeconds ? Time.time >= c.until : c.frame < Frame) Step(c);
             }
             foreach (Coroutine c in coroutines.ToList())
             {
