@@ -45,6 +45,7 @@ public class FittingRender : MonoBehaviour
 
         File.WriteAllBytes(Application.persistentDataPath + "/GttCharacters/" + _frm.CharacterName + "_thumb.png",
             texture.EncodeToPNG());
+        Destroy(texture);
 
         _backgroundSR.gameObject.SetActive(false);
         _renderCamera.gameObject.SetActive(false);

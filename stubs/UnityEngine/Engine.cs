@@ -288,7 +288,7 @@ namespace UnityEngine
             GameObject go = o as GameObject;
             if (go == null)
             {
-                var c = (Component)o;
+                if (!(o is Component c)) { o.destroyed = true; return; }
                 if (c is MonoBehaviour mb && mb.awoken && mb.enabled && c.gameObject.activeInHierarchy) Call(mb, "OnDisable");
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
