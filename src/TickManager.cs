@@ -375,10 +375,15 @@ public class TickManager : MonoBehaviour
         }
         m.notes = notes;
 
-        bf.Serialize(file, m);
-        file.Close();
-
-        UIPopupManager.pm.UIP.Close();
+        try
+        {
+            bf.Serialize(file, m);
+        }
+        finally
+        {
+            file.Close();
+            UIPopupManager.pm.UIP.Close();
+        }
         yield return null;
         UIPopupManager.pm.CreateAlert("The song was saved successfully.", "OK");
     }
@@ -392,8 +397,15 @@ public class TickManager : MonoBehaviour
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new MusicBinder();
             FileStream file = File.Open(filepath, FileMode.Open);
-            Music m = (Music)bf.Deserialize(file);
-            file.Close();
+            Music m;
+            try
+            {
+                m = (Music)bf.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
 
             int[,] notes = m.notes;
             for (int i = 0; i < notes.GetLength(0); i++)
