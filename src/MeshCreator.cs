@@ -37,6 +37,7 @@ public class MeshCreator : MonoBehaviour
         set
         {
             textureRows = value;
+            tUnit = new Vector2((1f / textureColoumns), (1f / textureRows));
         }
     }
 

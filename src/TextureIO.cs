@@ -57,6 +57,8 @@ public class TextureIO : MonoBehaviour {
         }
 
         File.WriteAllBytes (Application.persistentDataPath+"/GttWorlds/"+world.WorldName+"_thumb.png", thumbTex.EncodeToPNG ());
+        Destroy(thumbTex);
+        RenderTexture.active = null;
         weather.SetActive(false);
         thumbCamera.SetActive(false);
     }
@@ -78,6 +80,7 @@ public class TextureIO : MonoBehaviour {
         fullCamera.SetActive(false);
 
         byte[] bytes = fullTex.EncodeToPNG();   
+        Destroy(fullTex);
 
         string path = string.Format("{0}/GttWorlds/{1}.png", Application.persistentDataPath, world.WorldName);
 

@@ -239,8 +239,12 @@ public class World : MonoBehaviour {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new WorldSaveBinder();
             FileStream file = File.Open(Application.persistentDataPath + "/GttWorlds/" + this.worldName + ".mrk", FileMode.Open);
-            worldData wd = (worldData)bf.Deserialize(file);
-            file.Close();
+            worldData wd;
+            try {
+                wd = (worldData)bf.Deserialize(file);
+            } finally {
+                file.Close();
+            }
 
             InitializeWorld();
 
@@ -358,8 +362,12 @@ public class World : MonoBehaviour {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new WorldSaveBinder();
             FileStream file = File.Open(Application.persistentDataPath + "/Worlds/" + worldName + ".mrk", FileMode.Open);
-            world oldWorld = (world)bf.Deserialize(file);
-            file.Close();
+            world oldWorld;
+            try {
+                oldWorld = (world)bf.Deserialize(file);
+            } finally {
+                file.Close();
+            }
 
             int[,] blockLayer = oldWorld.blockLayer;
             int[,] backgroundLayer = oldWorld.backgroundLayer;
