@@ -80,13 +80,15 @@ public class GridScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 		{
 			sumOfScrolls = 0;
 			thisRect.anchoredPosition = startPosition;
+			scrolledRows = 0;
 			return;
 
 		}
 		if (sumOfScrolls > ((thisRect.rect.height)-container.rect.height))
 		{
 			sumOfScrolls = (thisRect.rect.height)-container.rect.height;
-			thisRect.anchoredPosition = new Vector2(startPosition.x, (thisRect.rect.height)-container.rect.height);
+			thisRect.anchoredPosition = new Vector2(startPosition.x, startPosition.y + (thisRect.rect.height)-container.rect.height);
+			scrolledRows = Mathf.FloorToInt (sumOfScrolls / glg.cellSize.y);
 			return;
 		}
 
@@ -148,6 +150,18 @@ public class GridScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 				transform.GetChild (origin+i).gameObject.SetActive (false);
 			}
 			topInactive++;
+			if (bottomInactive >= 0 && inactive < topInactive + bottomInactive)
+			{
+				for (int i = 0; i < coloumnCount; i++) 
+				{
+					int origin = coloumnCount * (topInactive-1 + maxRowsInRect + let);
+					if (origin + i < transform.childCount)
+					{
+						transform.GetChild (origin + i).gameObject.SetActive (true);
+					}
+				}
+				bottomInactive--;
+			}
 		}
 		while (topInactive > 0 && scrolledRows <= topInactive)
 		{
@@ -157,6 +171,18 @@ public class GridScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 				transform.GetChild (origin+i).gameObject.SetActive (true);
 			}
 			topInactive--;
+			if (inactive > topInactive+bottomInactive)
+			{
+				for (int i = 0; i < coloumnCount; i++) 
+				{
+					int origin = coloumnCount * (topInactive + maxRowsInRect + let);
+					if (origin + i < transform.childCount)
+					{
+						transform.GetChild (origin + i).gameObject.SetActive (false);
+					}
+				}
+				bottomInactive++;
+			}
 		}
 	}
 

@@ -81,15 +81,15 @@ public class IconButton : MonoBehaviour {
             borderIcon = transform.GetChild(1).GetComponent<RawImage>(); 
         }
 
+        if (realTextureSize == 0)
+        {
+            realTextureSize = (1f / 32f);
+        }
         if (icon != null)
 		{
 			icon.texture = tex;
 			icon.uvRect = new Rect (texturePosition.x*realTextureSize, 1f - (texturePosition.y+1f) * realTextureSize,realTextureSize,realTextureSize);
 		}
-        if (realTextureSize == 0)
-        {
-            realTextureSize = (1f / 32f);
-        }
         if (borderIcon != null)
         {
             borderIcon.texture = tex;

@@ -65,6 +65,7 @@ public class UIPopup : MonoBehaviour
     public void Open()
     {
         transform.parent.gameObject.SetActive(true);
+        Refresh();
     }
 
     public void Refresh()

@@ -24,6 +24,8 @@ public class UIPopupManager : MonoBehaviour
         string s = "Are you sure you want to remove the world, " + fileName + "?";
 
         CreateConfirm(s, "Yes", "No");
+        uip.FirstButton.onClick.RemoveAllListeners();
+        uip.SecondButton.onClick.RemoveAllListeners();
         uip.FirstButton.onClick.AddListener(() =>
         {
             World.DeleteWorldByName(fileName);

@@ -223,6 +223,8 @@ public class MenuTests : GameTest
         Assert.Equal("Please wait", Popup);
         Assert.False(Find("Canvas/Popup/Window/First").activeSelf);
         Assert.False(Find("Canvas/Popup/Window/Second").activeSelf);
+        Run("call Canvas/PopupManager UIPopupManager.RemovePopup FARM");
+        Assert.True(Find("Canvas/Popup/Window/Second").activeSelf);
     }
 
     [Fact]

@@ -320,8 +320,11 @@ public class WorldPlannerTests : GameTest
         Assert.Equal(100f, grid.anchoredPosition.y);
         Run("scroll Canvas/Inventory/Grids/Backgrounds 5000");
         Assert.Equal(640f, grid.anchoredPosition.y);
+        Assert.True(Find("Canvas/Inventory/Grids/Backgrounds/ItemButton (background) :: 8").activeSelf);
         Run("press Canvas/Inventory/Up", "wait 2", "release Canvas/Inventory/Up");
         Assert.Equal(640f - 3 * 120, grid.anchoredPosition.y);
+        Run("scroll Canvas/Inventory/Grids/Backgrounds 200", "scroll Canvas/Inventory/Grids/Backgrounds -5000");
+        Assert.True(Find("Canvas/Inventory/Grids/Backgrounds/ItemButton (background) :: 0").activeSelf);
     }
 
     [Fact]
