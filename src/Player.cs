@@ -8,8 +8,8 @@ public class Player : MonoBehaviour {
     
     private Item activeItem;
     public static Player instance;
-    private int wcs;
-    private int hcs;
+    private int widthInChunks;
+    private int heightInChunks;
     private RaycastHit2D hit;
     private bool isMouseDownInMovementArea;
     private bool _isRotated;
@@ -42,8 +42,8 @@ public class Player : MonoBehaviour {
     
     private void Start() {
         instance = this;
-        wcs = 10;
-        hcs = 6;
+        widthInChunks = 10;
+        heightInChunks = 6;
         activeItem = new Item();
         Camera.main.orthographicSize = Screen.height * 0.5f;
         transform.position = new Vector3(1600f, 960f, transform.position.z);
@@ -63,22 +63,21 @@ public class Player : MonoBehaviour {
     
     private void PinchToZoom() {
         if (!_isPointerOverUI && _isMoveCamera && Input.touchCount == 2) {
-            Touch touch = Input.GetTouch(0);
-            Touch touch2 = Input.GetTouch(1);
-            Vector2 vector = touch.position - touch.deltaPosition;
-            Vector2 vector2 = touch2.position - touch2.deltaPosition;
-            float magnitude = (vector - vector2).magnitude;
-            float magnitude2 = (touch.position - touch2.position).magnitude;
-            float num = magnitude - magnitude2;
-            float num2 = num * orthoZoomSpeed;
-            if (Mathf.Abs(num2) > 0f) {
-                if (num2 > 0f) {
-                    if (Camera.main.orthographicSize + num2 <= 960f) {
-                        Camera.main.orthographicSize += num2;
+            Touch touchZero = Input.GetTouch(0);
+            Touch touchOne = Input.GetTouch(1);
+            Vector2 touchZeroPrevPos = touchZero.position - touchZero.deltaPosition;
+            Vector2 touchOnePrevPos = touchOne.position - touchOne.deltaPosition;
+            float prevTouchDistance = (touchZeroPrevPos - touchOnePrevPos).magnitude;
+            float touchDistance = (touchZero.position - touchOne.position).magnitude;
+            float zoom = (prevTouchDistance - touchDistance) * orthoZoomSpeed;
+            if (Mathf.Abs(zoom) > 0f) {
+                if (zoom > 0f) {
+                    if (Camera.main.orthographicSize + zoom <= 960f) {
+                        Camera.main.orthographicSize += zoom;
                         NormalizeCameraPosition(Camera.main.transform.position);
                     }
-                } else if (Camera.main.orthographicSize + num2 >= 60f) {
-                    Camera.main.orthographicSize += num2;
+                } else if (Camera.main.orthographicSize + zoom >= 60f) {
+                    Camera.main.orthographicSize += zoom;
                 }
             }
         }
@@ -91,26 +90,26 @@ public class Player : MonoBehaviour {
         if (!_isPointerOverUI && isMouseDownInMovementArea && Input.GetMouseButton(0)) {
             if (!_isMoveCamera) {
                 int layerMask = 1 << (byte)activeItem.RealLayer + 8;
-                Vector2 vector = Input.mousePosition;
-                Vector3 vector2 = Camera.main.ScreenToWorldPoint(vector);
-                hit = Physics2D.Raycast(vector2, Vector3.forward, float.PositiveInfinity, layerMask);
+                Vector2 screenPoint = Input.mousePosition;
+                Vector3 worldPoint = Camera.main.ScreenToWorldPoint(screenPoint);
+                hit = Physics2D.Raycast(worldPoint, Vector3.forward, float.PositiveInfinity, layerMask);
                 if (hit) {
-                    int num = Mathf.FloorToInt(vector2.x / 32f);
-                    int num2 = Mathf.FloorToInt(vector2.y / 32f);
+                    int x = Mathf.FloorToInt(worldPoint.x / World.ITEM_SIZE_IN_PIXEL);
+                    int y = Mathf.FloorToInt(worldPoint.y / World.ITEM_SIZE_IN_PIXEL);
                     if (Input.GetKey(KeyCode.R)) {
-                        world.SetRotation(true, num, num2, activeItem.RealLayer);
+                        world.SetRotation(true, x, y, activeItem.RealLayer);
                         for (int i = 0; i < hit.collider.transform.childCount; i++) {
                             hit.transform.GetChild(i).GetComponent<Chunk>().GenerateMesh();
                         }
                     }
                     if (_isMarkerOn) {
-                        generator.MoveActiveMarker(new Vector3(num, num2));
+                        generator.MoveActiveMarker(new Vector3(x, y));
                     } else {
-                        int num3 = Items.FormatId(activeItem);
-                        if (num3 != world.GetId(num, num2, activeItem.RealLayer) ||
-                            activeItem.IsRotable && World.w.IsRotated(num, num2, activeItem.RealLayer) == !_isRotated) {
-                            world.SetId(num3, num, num2, activeItem.RealLayer);
-                            world.SetRotation(num, num2, activeItem.RealLayer, _isRotated);
+                        int itemId = Items.FormatId(activeItem);
+                        if (itemId != world.GetId(x, y, activeItem.RealLayer) ||
+                            activeItem.IsRotable && World.w.IsRotated(x, y, activeItem.RealLayer) == !_isRotated) {
+                            world.SetId(itemId, x, y, activeItem.RealLayer);
+                            world.SetRotation(x, y, activeItem.RealLayer, _isRotated);
                             for (int j = 0; j < hit.collider.transform.childCount; j++) {
                                 hit.transform.GetChild(j).GetComponent<Chunk>().GenerateMesh();
                             }
@@ -119,8 +118,8 @@ public class Player : MonoBehaviour {
                                     if (l == 0 && k == 0) {
                                         continue;
                                     }
-                                    UpdateChunk(num, num2, num / 10 + l, num2 / 10 + k, wcs, hcs, hit.transform.parent,
-                                        num + l, num2 + k);
+                                    UpdateChunk(x, y, x / World.CHUNK_SIZE + l, y / World.CHUNK_SIZE + k, widthInChunks, heightInChunks, hit.transform.parent,
+                                        x + l, y + k);
                                 }
                             }
                         }
@@ -144,39 +143,37 @@ public class Player : MonoBehaviour {
     }
     
     private void MouseCameraDrag() {
-        Vector3 vector = Camera.main.ScreenToWorldPoint(current_position) - Camera.main.ScreenToWorldPoint(hit_position);
-        vector *= -1f;
-        Vector3 position = camera_position + vector;
+        Vector3 dragOffset = Camera.main.ScreenToWorldPoint(current_position) - Camera.main.ScreenToWorldPoint(hit_position);
+        dragOffset *= -1f;
+        Vector3 position = camera_position + dragOffset;
         NormalizeCameraPosition(position);
     }
     
     private void NormalizeCameraPosition(Vector3 position) {
         float orthographicSize = Camera.main.orthographicSize;
-        float num = orthographicSize * Screen.width / Screen.height;
-        float num4 = num;
-        float num5 = 3200f - num;
-        float num6 = orthographicSize;
-        float num7 = 1920f - orthographicSize;
-        if (position.y > num7) {
-            position = new Vector3(position.x, num7, position.z);
+        float halfWidth = orthographicSize * Screen.width / Screen.height;
+        float maxX = 3200f - halfWidth;
+        float maxY = 1920f - orthographicSize;
+        if (position.y > maxY) {
+            position = new Vector3(position.x, maxY, position.z);
         }
-        if (position.y < num6) {
-            position = new Vector3(position.x, num6, position.z);
+        if (position.y < orthographicSize) {
+            position = new Vector3(position.x, orthographicSize, position.z);
         }
-        if (position.x > num5) {
-            position = new Vector3(num5, position.y, position.z);
+        if (position.x > maxX) {
+            position = new Vector3(maxX, position.y, position.z);
         }
-        if (position.x < num4) {
-            position = new Vector3(num4, position.y, position.z);
+        if (position.x < halfWidth) {
+            position = new Vector3(halfWidth, position.y, position.z);
         }
         transform.position = position;
     }
     
-    private void UpdateChunk(int xPos, int yPos, int dirChunkX, int dirChunkY, int wcs, int hcs,
+    private void UpdateChunk(int xPos, int yPos, int dirChunkX, int dirChunkY, int widthInChunks, int heightInChunks,
         Transform parent, int xPosDir, int yPosDir) {
-        if (dirChunkX < wcs && dirChunkX >= 0 && dirChunkY < hcs && dirChunkY >= 0) {
-            if (xPos % 10 == 9 || xPos % 10 == 0 || yPos % 10 == 9 || yPos % 10 == 0) {
-                Transform child = parent.GetChild(dirChunkX + dirChunkY * wcs);
+        if (dirChunkX < widthInChunks && dirChunkX >= 0 && dirChunkY < heightInChunks && dirChunkY >= 0) {
+            if (xPos % World.CHUNK_SIZE == 9 || xPos % World.CHUNK_SIZE == 0 || yPos % World.CHUNK_SIZE == 9 || yPos % World.CHUNK_SIZE == 0) {
+                Transform child = parent.GetChild(dirChunkX + dirChunkY * widthInChunks);
                 for (int i = 0; i < child.childCount; i++) {
                     child.GetChild(i).GetComponent<Chunk>().GenerateMesh();
                 }
@@ -185,9 +182,8 @@ public class Player : MonoBehaviour {
     }
     
     public void SetNthItemActive(Text text) {
-        string text2 = text.text;
-        int @int = System.Convert.ToInt32(text2);
-        SetActiveItem(Items.instance.GetNthItem(@int));
+        int n = System.Convert.ToInt32(text.text);
+        SetActiveItem(Items.instance.GetNthItem(n));
     }
     
     public void SetItemByName(InputField field) {
