@@ -27,26 +27,24 @@ public class Items : MonoBehaviour {
         if (IAP.IsFullVersion) {
             source = database;
         }
-        DataSource<Item> source2 = new DataSource<Item>(source, DATA_SEPARATOR);
-        allItems = source2.Data.ToList();
+        DataSource<Item> dataSource = new DataSource<Item>(source, DATA_SEPARATOR);
+        allItems = dataSource.Data.ToList();
     }
     
     private Item FormatString(string s) {
-        string[] array = s.Split(new[] {DATA_SEPARATOR});
-        if (array.Length != 8) {
+        string[] fields = s.Split(new[] {DATA_SEPARATOR});
+        if (fields.Length != 8) {
             throw new System.Exception("Data was not in the correct form");
         }
-        World.RealLayers realLayer = (World.RealLayers)int.Parse(array[1]);
-        bool flag = realLayer == World.RealLayers.block;
-        bool flag2 = realLayer == World.RealLayers.background;
-        if (flag || flag2) {
-            string name = array[0];
-            byte x = System.Convert.ToByte(array[2]);
-            byte y = System.Convert.ToByte(array[3]);
-            World.SubLayer subLayer = (World.SubLayer)int.Parse(array[4]);
-            Item.SpreadTypes spreadType = (Item.SpreadTypes)int.Parse(array[5]);
-            bool collidable = int.Parse(array[6]) != 0;
-            return new Item(name, realLayer, x, y, subLayer, spreadType, collidable);
+        World.RealLayers realLayer = (World.RealLayers)int.Parse(fields[1]);
+        if (realLayer == World.RealLayers.block || realLayer == World.RealLayers.background) {
+            string name = fields[0];
+            byte x = System.Convert.ToByte(fields[2]);
+            byte y = System.Convert.ToByte(fields[3]);
+            World.SubLayer subLayer = (World.SubLayer)int.Parse(fields[4]);
+            Item.SpreadTypes spreadType = (Item.SpreadTypes)int.Parse(fields[5]);
+            bool isRotable = int.Parse(fields[6]) != 0;
+            return new Item(name, realLayer, x, y, subLayer, spreadType, isRotable);
         }
         return new Item();
     }
@@ -97,6 +95,6 @@ public class Items : MonoBehaviour {
         if (id == 0) {
             return Vector2.one;
         }
-        return new Vector2((float)(id / TenToThePowerOf(2) % TenToThePowerOf(2)), (float)(id % TenToThePowerOf(2)));
+        return new Vector2(id / TenToThePowerOf(2) % TenToThePowerOf(2), id % TenToThePowerOf(2));
     }
 }
