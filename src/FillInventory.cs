@@ -50,7 +50,7 @@ public class FillInventory : MonoBehaviour {
 		for (int i = 0; i < Items.instance.GetItemsCount (); i++)
 		{
 			item = Items.instance.GetNthItem (i);
-			GameObject ic = Instantiate (this.iconButton) as GameObject;
+			GameObject ic = Instantiate (this.iconButton);
 			Destroy (ic.transform.GetChild(1).gameObject);
 			IconButton iconButton = ic.GetComponent<IconButton> ();
 
@@ -66,7 +66,7 @@ public class FillInventory : MonoBehaviour {
 				if (colums % 2 == 1) {
 					iconButton.BackgroundColor = ((currentBlockCategory % 2) == 1 ? ibc.blockBackground1 : ibc.blockBackground2); 
 				} else {
-					iconButton.BackgroundColor = ((currentBlockCategory % 2) + ((int)(currentBlockCategory / colums)) % 2 == 1 
+					iconButton.BackgroundColor = ((currentBlockCategory % 2) + (currentBlockCategory / colums) % 2 == 1 
 						? ibc.blockBackground1 : ibc.blockBackground2); 
 				}
 				ic.transform.name = "ItemButton (block) :: " + currentBlockCategory;
@@ -77,7 +77,7 @@ public class FillInventory : MonoBehaviour {
 				if (colums % 2 == 1) {
 					iconButton.BackgroundColor = ((backgroundAmount % 2) == 1 ? ibc.backgroundBackground1 : ibc.backgroundBackground2); 
 				} else {
-					iconButton.BackgroundColor = ((backgroundAmount % 2) + ((int)(backgroundAmount / colums)) % 2 == 1 
+					iconButton.BackgroundColor = ((backgroundAmount % 2) + (backgroundAmount / colums) % 2 == 1 
 						? ibc.backgroundBackground1 : ibc.backgroundBackground2); 
 				}
 

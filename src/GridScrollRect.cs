@@ -193,7 +193,7 @@ public class GridScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 		glg.enabled = false;
 
 		coloumnCount = Mathf.FloorToInt (thisRect.rect.width / glg.cellSize.x);
-		rowCount = Mathf.CeilToInt ((float)transform.childCount / (float)coloumnCount);
+		rowCount = Mathf.CeilToInt ((float)transform.childCount / coloumnCount);
 		maxRowsInRect = Mathf.FloorToInt (container.rect.height / glg.cellSize.y) + 2;
 
 		int inactiveCount = 0;

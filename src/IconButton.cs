@@ -63,7 +63,7 @@ public class IconButton : MonoBehaviour {
 	{
 		Image img = GetComponent<Image> ();
 
-		img.color = (Color)backgroundColor;
+		img.color = backgroundColor;
 		img.sprite =backgroundImage;
 
 		SetIcon (iconTexture,iconPosition);

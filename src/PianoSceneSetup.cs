@@ -35,7 +35,7 @@ public class PianoSceneSetup : MonoBehaviour
         for (int i = 0; i < 400; i++)
         {
             int j = i;
-            GameObject go = Instantiate(_tickPrefab) as GameObject;
+            GameObject go = Instantiate(_tickPrefab);
             go.transform.SetParent(_tickParent.transform);
 
             if (i % 2 == 0)
@@ -59,7 +59,7 @@ public class PianoSceneSetup : MonoBehaviour
         for (int i = 0; i < _tm.KeyNames.Length; i++)
         {
             int x = i;
-            go = Instantiate(keyPrefab) as GameObject;
+            go = Instantiate(keyPrefab);
             go.transform.SetParent(pianoParent);
             PianoKey pk = go.GetComponent<PianoKey>();
             pk.Button.onClick.AddListener(() => _tm.ClickKey(_tm.KeyNames[x], NoteNameToNote(_tm.KeyNames[x], Tick.SoundType.Note)));
@@ -73,7 +73,7 @@ public class PianoSceneSetup : MonoBehaviour
         for (int i = 0; i < _tm.KeyNames.Length; i++)
         {
             int x = i;
-            go = Instantiate(keyPrefab) as GameObject;
+            go = Instantiate(keyPrefab);
             go.transform.SetParent(bassParent);
             PianoKey pk = go.GetComponent<PianoKey>();
             pk.Button.onClick.AddListener(() => _tm.ClickKey(_tm.KeyNames[x], NoteNameToNote(_tm.KeyNames[x], Tick.SoundType.Bass)));
@@ -87,7 +87,7 @@ public class PianoSceneSetup : MonoBehaviour
         for (int i = 0; i < _tm.DrumNames.Length; i++)
         {
             int x = i;
-            go = Instantiate(keyPrefab) as GameObject;
+            go = Instantiate(keyPrefab);
             go.transform.SetParent(drumParent);
             PianoKey pk = go.GetComponent<PianoKey>();
             pk.Button.onClick.AddListener(() => _tm.ClickKey(_tm.DrumNames[x], Tick.SoundType.Drum));

@@ -128,8 +128,8 @@ public class UIContentSizeFitter : MonoBehaviour, ILayoutController
 				}
 			
 				if (IsGridLayoutGroup) {
-					Hdim = Mathf.CeilToInt ((float)transform.childCount / (float)lineLineCount) * cellSize.x;
-					Hdim += Mathf.FloorToInt ((float)(transform.childCount - 1) / (float)lineLineCount) * spacing.x;
+					Hdim = Mathf.CeilToInt ((float)transform.childCount / lineLineCount) * cellSize.x;
+					Hdim += Mathf.FloorToInt ((float)(transform.childCount - 1) / lineLineCount) * spacing.x;
 				}
 
 

@@ -45,7 +45,7 @@ public class WorldSetup : MonoBehaviour {
                 for (int x = 0; x < LayerWidth; x++)
                 {
 
-                    go = Instantiate(colliderPrefab) as GameObject;
+                    go = Instantiate(colliderPrefab);
                     go.transform.name = "x_" + x + " y_" + y;
                     go.transform.SetParent(tempLayer);
                     // Uses the Unity layer whose name matches the enum entry.
@@ -60,7 +60,7 @@ public class WorldSetup : MonoBehaviour {
 
                     for (int i2 = 0; i2 < subLayerNames.Length; i2++)
                     {
-                        go = Instantiate(chunk) as GameObject;
+                        go = Instantiate(chunk);
                         go.name = subLayerNames[i2];
                         go.transform.SetParent(tempChunk);
                         go.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
@@ -75,7 +75,7 @@ public class WorldSetup : MonoBehaviour {
 					// shadow materials.
 					if (i == 0) {
 						for (int i2 = 0; i2 < subLayerNames.Length; i2++) {
-							go = Instantiate (chunk) as GameObject;
+							go = Instantiate (chunk);
 							go.name = subLayerNames [i2] + "_shadow";
 							go.transform.SetParent (tempChunk);
 							go.transform.localPosition = shadowOffset;
