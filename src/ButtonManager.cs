@@ -123,9 +123,9 @@ public class ButtonManager : MonoBehaviour
 
         int id;
 
-        for (int j = 0; j < 60; j++)
+        for (int j = 0; j < World.WORLD_HEIGHT; j++)
         {
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < World.WORLD_WIDTH; i++)
             {
                 id = w.GetId(i, j, World.RealLayers.block);
                 if(id!=0)

@@ -11,9 +11,9 @@ public class Chunk : MonoBehaviour
     private List<int>     newTris  = new List<int>();
     private List<Vector2> newUVs   = new List<Vector2>();
 
-    private float tUnit          = 0.03125f;
-    private byte  itemSizeInPixel = 32;
-    private byte  chunkSize       = 10;
+    private float tUnit          = World.TEXTURE_UNIT;
+    private byte  itemSizeInPixel = World.ITEM_SIZE_IN_PIXEL;
+    private byte  chunkSize       = World.CHUNK_SIZE;
     private World.RealLayers layer;
     private World.SubLayer   sLayer;
 
@@ -152,8 +152,8 @@ public class Chunk : MonoBehaviour
         int currentId = World.w.GetId(x, y, layer);
         Vector2 defaultTexture = Items.GetTexture(currentId);
         
-        int xItems = 100;
-        int yItems = 60;
+        int xItems = World.WORLD_WIDTH;
+        int yItems = World.WORLD_HEIGHT;
         bool isRotated = World.w.IsRotated(x, y, layer);
         // Объявление переменных, отвечающих за получения информации о правом-верхнем, верхнем, правом-нижнем, левом-нижнем, нижнем, левом-верхнем итд блоках
         bool rU = false, topSH = false, lU = false, rD = false, downSH = false, lD = false, leftSV = false, rightSV = false;

@@ -20,7 +20,7 @@ public class FastInventory : MonoBehaviour {
 
 	//Use to replace an item from the normal inventory, into the fast iventory.
 	public void SetActiveItem (Item item) {
-		if (item.Name == "Empty") {
+		if (item.Name == Item.EMPTY_ITEM_NAME) {
 			IconButton eb = eraserButton.GetComponent<IconButton> ();
 			if (destroyer == true) {
 				if (destroyerLayer != World.RealLayers.block) {

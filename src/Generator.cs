@@ -72,7 +72,7 @@ public class Generator : MonoBehaviour {
 			this.activeMarker.SetActive (true);
 
 			Vector3 pos = Camera.main.transform.position;
-			this.MoveActiveMarker (new Vector3 (Mathf.RoundToInt (pos.x / 32), Mathf.RoundToInt (pos.y / 32), this.activeMarker.transform.position.z));
+			this.MoveActiveMarker (new Vector3 (Mathf.RoundToInt (pos.x / World.ITEM_SIZE_IN_PIXEL), Mathf.RoundToInt (pos.y / World.ITEM_SIZE_IN_PIXEL), this.activeMarker.transform.position.z));
 		}
 
 		//If both of thetm is available then add the marked area square to the markers.
@@ -101,7 +101,7 @@ public class Generator : MonoBehaviour {
 	}
 
 	public void MoveActiveMarker (Vector3 newPosition) {
-		this.activeMarker.transform.position = newPosition * 32f;
+		this.activeMarker.transform.position = newPosition * World.ITEM_SIZE_IN_PIXEL;
 
 		if (this.firstMarker.activeInHierarchy 
 			&& this.secondMarker.activeInHierarchy) {
@@ -117,7 +117,7 @@ public class Generator : MonoBehaviour {
 		float sizeX = Mathf.Abs (firstMarker.transform.position.x - secondMarker.transform.position.x);
 
 		markedArea.transform.position = new Vector3 (fromX, fromY, markedArea.transform.position.z);
-		markedArea.ItemSizeInPixel = new Vector2 (sizeX + 32, sizeY + 32);
+		markedArea.ItemSizeInPixel = new Vector2 (sizeX + World.ITEM_SIZE_IN_PIXEL, sizeY + World.ITEM_SIZE_IN_PIXEL);
 		markedArea.GenerateMesh ();
 	}
 
@@ -141,10 +141,10 @@ public class Generator : MonoBehaviour {
 		if (!this.IsMarkAreaOn ()) { 
 			return;
 		}
-		int fromX = Mathf.RoundToInt (markedArea.transform.position.x / 32f);
-		int toX = fromX + Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / 32); 
-		int fromY = Mathf.RoundToInt (markedArea.transform.position.y / 32f); 
-		int toY = fromY + Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / 32); 
+		int fromX = Mathf.RoundToInt (markedArea.transform.position.x / World.ITEM_SIZE_IN_PIXEL);
+		int toX = fromX + Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / World.ITEM_SIZE_IN_PIXEL); 
+		int fromY = Mathf.RoundToInt (markedArea.transform.position.y / World.ITEM_SIZE_IN_PIXEL); 
+		int toY = fromY + Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / World.ITEM_SIZE_IN_PIXEL); 
 
 		Item activeitem = Player.instance.ActiveItem;
 		int itemID = Items.FormatId (activeitem.SubLayer, activeitem.SpreadType, activeitem.X, activeitem.Y);
@@ -165,10 +165,10 @@ public class Generator : MonoBehaviour {
 		if (!this.IsMarkAreaOn ()) {
 			return;
 		}
-		int fromX = Mathf.RoundToInt (markedArea.transform.position.x / 32f);
-		int toX = fromX + Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / 32); 
-		int fromY = Mathf.RoundToInt (markedArea.transform.position.y / 32f); 
-		int toY = fromY + Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / 32); 
+		int fromX = Mathf.RoundToInt (markedArea.transform.position.x / World.ITEM_SIZE_IN_PIXEL);
+		int toX = fromX + Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / World.ITEM_SIZE_IN_PIXEL); 
+		int fromY = Mathf.RoundToInt (markedArea.transform.position.y / World.ITEM_SIZE_IN_PIXEL); 
+		int toY = fromY + Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / World.ITEM_SIZE_IN_PIXEL); 
 
 		Item activeitem = Player.instance.ActiveItem;
 		int itemID = Items.FormatId (activeitem.SubLayer, activeitem.SpreadType, activeitem.X, activeitem.Y);
@@ -193,17 +193,17 @@ public class Generator : MonoBehaviour {
 		if (!this.IsMarkAreaOn ()) {
 			return;
 		}
-		int fromX = Mathf.RoundToInt (markedArea.transform.position.x / 32f);
-		int toX = fromX + Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / 32);
-		int fromY = Mathf.RoundToInt (markedArea.transform.position.y / 32f); 
-		int toY = fromY + Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / 32);
+		int fromX = Mathf.RoundToInt (markedArea.transform.position.x / World.ITEM_SIZE_IN_PIXEL);
+		int toX = fromX + Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / World.ITEM_SIZE_IN_PIXEL);
+		int fromY = Mathf.RoundToInt (markedArea.transform.position.y / World.ITEM_SIZE_IN_PIXEL); 
+		int toY = fromY + Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / World.ITEM_SIZE_IN_PIXEL);
 
 		Item activeitem = Player.instance.ActiveItem;
 		int itemID = Items.FormatId (activeitem.SubLayer, activeitem.SpreadType, activeitem.X, activeitem.Y);
 
 
-		int width = Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / 32f);
-		int height = Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / 32f);
+		int width = Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / World.ITEM_SIZE_IN_PIXEL);
+		int height = Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / World.ITEM_SIZE_IN_PIXEL);
 
 		int a = (width % 2) == 0 ? width / 2 - 1 : width / 2; 
 		int b = (height % 2) == 0 ? (height - 1) / 2 : height / 2; 
@@ -270,10 +270,10 @@ public class Generator : MonoBehaviour {
 		if (!this.IsMarkAreaOn ()) {
 			return;
 		}
-		int fromX = Mathf.RoundToInt (markedArea.transform.position.x / 32f);
-		int toX = fromX + Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / 32); 
-		int fromY = Mathf.RoundToInt (markedArea.transform.position.y / 32f); 
-		int toY = fromY + Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / 32); 
+		int fromX = Mathf.RoundToInt (markedArea.transform.position.x / World.ITEM_SIZE_IN_PIXEL);
+		int toX = fromX + Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / World.ITEM_SIZE_IN_PIXEL); 
+		int fromY = Mathf.RoundToInt (markedArea.transform.position.y / World.ITEM_SIZE_IN_PIXEL); 
+		int toY = fromY + Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / World.ITEM_SIZE_IN_PIXEL); 
 
 		Item activeitem = Player.instance.ActiveItem;
 		int itemID = Items.FormatId (activeitem.SubLayer, activeitem.SpreadType, activeitem.X, activeitem.Y);
@@ -318,11 +318,11 @@ public class Generator : MonoBehaviour {
 			return;
 		}
 
-		int width = Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / 32f);
-		int fromX = Mathf.RoundToInt (markedArea.transform.position.x / 32f);
+		int width = Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / World.ITEM_SIZE_IN_PIXEL);
+		int fromX = Mathf.RoundToInt (markedArea.transform.position.x / World.ITEM_SIZE_IN_PIXEL);
 		int toX = fromX + width; 
-		int height = Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / 32f);
-		int fromY = Mathf.RoundToInt (markedArea.transform.position.y / 32f); 
+		int height = Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / World.ITEM_SIZE_IN_PIXEL);
+		int fromY = Mathf.RoundToInt (markedArea.transform.position.y / World.ITEM_SIZE_IN_PIXEL); 
 		int toY = fromY + height; 
 
 		Item activeitem = Player.instance.ActiveItem;
@@ -360,18 +360,18 @@ public class Generator : MonoBehaviour {
 			return;
 		}
 
-		int width = Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / 32f);
-		int fromX = Mathf.RoundToInt (markedArea.transform.position.x / 32f);
+		int width = Mathf.RoundToInt (markedArea.ItemSizeInPixel.x / World.ITEM_SIZE_IN_PIXEL);
+		int fromX = Mathf.RoundToInt (markedArea.transform.position.x / World.ITEM_SIZE_IN_PIXEL);
 		int toX = fromX + width; 
-		int height = Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / 32f);
-		int fromY = Mathf.RoundToInt (markedArea.transform.position.y / 32f); 
+		int height = Mathf.RoundToInt (markedArea.ItemSizeInPixel.y / World.ITEM_SIZE_IN_PIXEL);
+		int fromY = Mathf.RoundToInt (markedArea.transform.position.y / World.ITEM_SIZE_IN_PIXEL); 
 		int toY = fromY + height; 
 
 		Item activeitem = Player.instance.ActiveItem;
 		int itemID = Items.FormatId (activeitem.SubLayer, activeitem.SpreadType, activeitem.X, activeitem.Y);
 
-		int pointerX = Mathf.RoundToInt (pointerMarker.transform.position.x / 32f);
-		int pointerY = Mathf.RoundToInt (pointerMarker.transform.position.y / 32f);
+		int pointerX = Mathf.RoundToInt (pointerMarker.transform.position.x / World.ITEM_SIZE_IN_PIXEL);
+		int pointerY = Mathf.RoundToInt (pointerMarker.transform.position.y / World.ITEM_SIZE_IN_PIXEL);
 
 		int oldBlockID = World.w.GetId (pointerX, pointerY, activeitem.RealLayer);
 
@@ -399,8 +399,8 @@ public class Generator : MonoBehaviour {
 	private void UpdateChunks (int fromX, int toX, int fromY, int toY, int layerIndex) {
 		Transform layer = this.worldLayers.transform.GetChild (layerIndex);
 
-		for (int y = ((fromY - 1) / 10); y <= (toY / 10); y++) {
-			for (int x = ((fromX - 1) / 10); x <= (toX / 10); x++) {
+		for (int y = ((fromY - 1) / World.CHUNK_SIZE); y <= (toY / World.CHUNK_SIZE); y++) {
+			for (int x = ((fromX - 1) / World.CHUNK_SIZE); x <= (toX / World.CHUNK_SIZE); x++) {
 				int idx = y * 10 + x;
 				if (idx < 60) {
 					for (int i = 0; i < layer.GetChild (idx).childCount; i++) {

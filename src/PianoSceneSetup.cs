@@ -32,7 +32,7 @@ public class PianoSceneSetup : MonoBehaviour
 
     private void InstantiateTicks()
     {
-        for (int i = 0; i < 400; i++)
+        for (int i = 0; i < TickManager.TICK_COUNT; i++)
         {
             int j = i;
             GameObject go = Instantiate(_tickPrefab);

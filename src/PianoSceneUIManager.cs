@@ -63,7 +63,7 @@ public class PianoSceneUIManager : MonoBehaviour
     {
         bool current = index == _tm.ActiveTickIndex;
 
-        if(_tm.ActiveTickIndex >= 0 && _tm.ActiveTickIndex < 400 || current)
+        if(_tm.ActiveTickIndex >= 0 && _tm.ActiveTickIndex < TickManager.TICK_COUNT || current)
         {
             DeactivateTick(_tm.ActiveTickIndex);
             if(current) return;

@@ -23,10 +23,10 @@ public class SongToWorld : MonoBehaviour
         GameObject tempObj = new GameObject();
         WorldCreator wc = tempObj.AddComponent<WorldCreator>();
 
-        int[,] tickIds = new int[100, 60];
-        for (int x = 0; x < 100; x++)
+        int[,] tickIds = new int[World.WORLD_WIDTH, World.WORLD_HEIGHT];
+        for (int x = 0; x < World.WORLD_WIDTH; x++)
         {
-            for (int y = 4; y < 60; y++)
+            for (int y = 4; y < World.WORLD_HEIGHT; y++)
             {
                 tickIds[x, y] = GetTickNoteIdByWorldCoordinate(x, y, ticks);
             }
@@ -79,7 +79,7 @@ public class SongToWorld : MonoBehaviour
     {
         int row = GetRow(y);
         int column = x;
-        return row * 100 + column;
+        return row * World.WORLD_WIDTH + column;
     }
 
     int GetNoteIndexFromWoldCoordinate(int y)

@@ -6,7 +6,7 @@ public class Tick
 
     public Tick()
     {
-        _notes = new SoundType[14];
+        _notes = new SoundType[TickManager.AUDIO_SOURCE_COUNT];
     }
 
     public SoundType[] Notes

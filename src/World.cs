@@ -932,14 +932,14 @@ public class World : MonoBehaviour {
 				for (int yi = 0; yi < layers.GetLength(2); yi++) {
 
 					Item item = items.GetItemByName(blockNames[blockLayer[xi, yi]]);
-					if (item.Name != "Empty") {
+					if (item.Name != Item.EMPTY_ITEM_NAME) {
 						layers[(byte)RealLayers.block, xi, yi] = Items.FormatId(item);
 					} else {
 						layers[(byte)RealLayers.block, xi, yi] = EMPTY_ITEM_ID;
 					}
 
 					item = items.GetItemByName(backgroundNames[backgroundLayer[xi, yi]]);
-					if (item.Name != "Empty") {
+					if (item.Name != Item.EMPTY_ITEM_NAME) {
 						layers[(byte)RealLayers.background, xi, yi] = Items.FormatId(item);
 					} else {
 						layers[(byte)RealLayers.background, xi, yi] = EMPTY_ITEM_ID;

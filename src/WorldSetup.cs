@@ -23,7 +23,7 @@ public class WorldSetup : MonoBehaviour {
         int LayerHeight = 6;
         int tileSize = 320;
 
-		shadowOffset = new Vector3(5f, -5f, 50f);
+		shadowOffset = new Vector3(World.SHADOW_OFFSET, -World.SHADOW_OFFSET, 50f);
 
         GameObject go = new GameObject();
         go.transform.name = "WorldLayers";
