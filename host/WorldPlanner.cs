@@ -118,8 +118,8 @@ static class WorldPlannerScene
         Make.Set(inv, "menuParent", tabs);
         Make.Set(inv, "isMenuIconButton", false);
         Make.Set(inv, "activePanelButtonColor", new Color(1, 0.86f, 0, 1));
-        Make.Set(inv, "upButton", ScrollButton("Up", inventory.transform, gridParents[0], GridScrollRectHandler._direction.positive));
-        Make.Set(inv, "downButton", ScrollButton("Down", inventory.transform, gridParents[0], GridScrollRectHandler._direction.negative));
+        Make.Set(inv, "upButton", ScrollButton("Up", inventory.transform, gridParents[0], GridScrollRectHandler.Direction.positive));
+        Make.Set(inv, "downButton", ScrollButton("Down", inventory.transform, gridParents[0], GridScrollRectHandler.Direction.negative));
 
         FillInventory fill = inventory.GetComponent<FillInventory>();
         Make.Set(fill, "textures", tiles);
@@ -175,7 +175,7 @@ static class WorldPlannerScene
         return marker;
     }
 
-    static GridScrollRectHandler ScrollButton(string name, Transform parent, Transform grid, GridScrollRectHandler._direction direction)
+    static GridScrollRectHandler ScrollButton(string name, Transform parent, Transform grid, GridScrollRectHandler.Direction direction)
     {
         GridScrollRectHandler h = Make.UI(name, parent, 60, 40, typeof(Image), typeof(GridScrollRectHandler)).GetComponent<GridScrollRectHandler>();
         Make.Set(h, "gridScrollRect", grid.GetComponent<GridScrollRect>());

@@ -7,7 +7,7 @@ public class ButtonManager : MonoBehaviour
 {
 
     public static ButtonManager bm;
-    private IEnumerator rightMenuCoroutine;
+    private IEnumerator leftMenuCoroutine;
     private bool isLeftMenuOpen;
     private float panelWidth = -1;
 
@@ -49,20 +49,20 @@ public class ButtonManager : MonoBehaviour
             panelWidth = (rt.rect.width) - 128;
         }
 
-        if (rightMenuCoroutine != null)
+        if (leftMenuCoroutine != null)
         {
-            StopCoroutine(rightMenuCoroutine);
+            StopCoroutine(leftMenuCoroutine);
         }
 
         if (isLeftMenuOpen)
         {
-            rightMenuCoroutine = moveRectTransform(rt, new Vector3(0, rt.position.y, rt.position.z), new Vector3(-panelWidth, rt.position.y, rt.position.z), 0.5f);
-            StartCoroutine(rightMenuCoroutine);
+            leftMenuCoroutine = moveRectTransform(rt, new Vector3(0, rt.position.y, rt.position.z), new Vector3(-panelWidth, rt.position.y, rt.position.z), 0.5f);
+            StartCoroutine(leftMenuCoroutine);
         }
         else
         {
-            rightMenuCoroutine = moveRectTransform(rt, new Vector3(-panelWidth, rt.position.y, rt.position.z), new Vector3(0, rt.position.y, rt.position.z), 0.5f);
-            StartCoroutine(rightMenuCoroutine);
+            leftMenuCoroutine = moveRectTransform(rt, new Vector3(-panelWidth, rt.position.y, rt.position.z), new Vector3(0, rt.position.y, rt.position.z), 0.5f);
+            StartCoroutine(leftMenuCoroutine);
         }
         isLeftMenuOpen = !isLeftMenuOpen;
     }

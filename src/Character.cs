@@ -277,10 +277,10 @@ public class Character : MonoBehaviour
         faceShader.GenerateMesh();
     }
 
-    public void SetFeetExtensionsActive(bool l)
+    public void SetFeetExtensionsActive(bool active)
     {
-        feetExtension.gameObject.SetActive(l);
-        feetExtension2.gameObject.SetActive(l);
+        feetExtension.gameObject.SetActive(active);
+        feetExtension2.gameObject.SetActive(active);
     }
 
     public static void DeleteCharacterByName(string name)

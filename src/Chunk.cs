@@ -66,9 +66,9 @@ public class Chunk : MonoBehaviour
         {
             for (int y = 0; y < chunkSize; y++)
             {
-                int CurrentItemId = World.w.GetId(sX, sY, layer);
-                if (CurrentItemId != 0 && sLayer == Items.GetSublayerById(CurrentItemId))
-                    BuildMesh(x * itemSizeInPixel, y * itemSizeInPixel, startZlayer, GetTexture(sX, sY, Items.GetSpreadTypeByID(CurrentItemId), layer), World.w.IsRotated(sX, sY, layer));
+                int currentItemId = World.w.GetId(sX, sY, layer);
+                if (currentItemId != 0 && sLayer == Items.GetSublayerById(currentItemId))
+                    BuildMesh(x * itemSizeInPixel, y * itemSizeInPixel, startZlayer, GetTexture(sX, sY, Items.GetSpreadTypeByID(currentItemId), layer), World.w.IsRotated(sX, sY, layer));
                 sY++;
             }
             sX++;

@@ -37,8 +37,8 @@ public class EquipmentItem : MonoBehaviour
 
                 GetComponent<Renderer>().material.color = currentEquipment.Color1;
 
-                EquipmentItem secondPiece = shader.GetComponent<EquipmentItem>();
-                secondPiece.CurrentEquipment = new Equipment(System.Convert.ToByte(currentEquipment.X + 1), System.Convert.ToByte(currentEquipment.Y), currentEquipment.Type);
+                EquipmentItem shaderItem = shader.GetComponent<EquipmentItem>();
+                shaderItem.CurrentEquipment = new Equipment(System.Convert.ToByte(currentEquipment.X + 1), System.Convert.ToByte(currentEquipment.Y), currentEquipment.Type);
 
                 Renderer renderer = shader.GetComponent<Renderer>();
                 renderer.material.mainTexture = gameObject.GetComponent<Renderer>().material.mainTexture;

@@ -11,7 +11,7 @@ public class GridScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 	private int coloumnCount; 
 	private int rowCount;
 	private int maxRowsInRect;
-	private int let = 1;
+	private int spareRows = 1;
 
 	private int scrolledRows;
 	private float sumOfScrolls; 
@@ -96,7 +96,7 @@ public class GridScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 
 		scrolledRows = Mathf.FloorToInt (sumOfScrolls / glg.cellSize.y);
 		
-		if (scrolledRows - let - topInactive > 0)
+		if (scrolledRows - spareRows - topInactive > 0)
 		{
 			for (int i = 0; i < coloumnCount; i++)
 			{
@@ -118,7 +118,7 @@ public class GridScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 		{
 			for (int i = 0; i < coloumnCount; i++) 
 			{
-				int origin = coloumnCount * (topInactive + maxRowsInRect + let);
+				int origin = coloumnCount * (topInactive + maxRowsInRect + spareRows);
 				if (origin + i < transform.childCount)
 				{
 					transform.GetChild (origin + i).gameObject.SetActive (false);
@@ -130,7 +130,7 @@ public class GridScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 		{
 			for (int i = 0; i < coloumnCount; i++) 
 			{
-				int origin = coloumnCount * (topInactive-1 + maxRowsInRect + let);
+				int origin = coloumnCount * (topInactive-1 + maxRowsInRect + spareRows);
 				if (origin + i < transform.childCount)
 				{
 					transform.GetChild (origin + i).gameObject.SetActive (true);
@@ -142,7 +142,7 @@ public class GridScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 
 	public void EndDrag()
 	{
-		while (scrolledRows - let - topInactive > 0)
+		while (scrolledRows - spareRows - topInactive > 0)
 		{
 			for (int i = 0; i < coloumnCount; i++)
 			{
@@ -154,7 +154,7 @@ public class GridScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 			{
 				for (int i = 0; i < coloumnCount; i++) 
 				{
-					int origin = coloumnCount * (topInactive-1 + maxRowsInRect + let);
+					int origin = coloumnCount * (topInactive-1 + maxRowsInRect + spareRows);
 					if (origin + i < transform.childCount)
 					{
 						transform.GetChild (origin + i).gameObject.SetActive (true);
@@ -175,7 +175,7 @@ public class GridScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 			{
 				for (int i = 0; i < coloumnCount; i++) 
 				{
-					int origin = coloumnCount * (topInactive + maxRowsInRect + let);
+					int origin = coloumnCount * (topInactive + maxRowsInRect + spareRows);
 					if (origin + i < transform.childCount)
 					{
 						transform.GetChild (origin + i).gameObject.SetActive (false);
@@ -204,7 +204,7 @@ public class GridScrollRect : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 			currentChildRT.SetInsetAndSizeFromParentEdge (RectTransform.Edge.Top, (i / coloumnCount) * currentChildRT.rect.height, currentChildRT.rect.height);
 			currentChildRT.SetInsetAndSizeFromParentEdge (RectTransform.Edge.Left, (i % coloumnCount) * currentChildRT.sizeDelta.x, currentChildRT.sizeDelta.x);
 
-			if (i + 1 > (maxRowsInRect + let)*coloumnCount)
+			if (i + 1 > (maxRowsInRect + spareRows)*coloumnCount)
 			{
 				transform.GetChild (i).gameObject.SetActive (false);
 				inactiveCount++;

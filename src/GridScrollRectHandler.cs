@@ -7,9 +7,9 @@ public class GridScrollRectHandler : MonoBehaviour,IPointerDownHandler, IPointer
     private GridScrollRect gridScrollRect;
 
    
-	public enum _direction{positive, negative};
+	public enum Direction{positive, negative};
     [SerializeField]
-    private _direction direction;
+    private Direction direction;
 
     private RectTransform rt;
 
@@ -34,10 +34,10 @@ public class GridScrollRectHandler : MonoBehaviour,IPointerDownHandler, IPointer
 		{
 			switch (direction)
 			{
-			case _direction.positive:
+			case Direction.positive:
 				gridScrollRect.TheDrag(-scrollSpeed);
 				break;
-			case _direction.negative:
+			case Direction.negative:
 				gridScrollRect.TheDrag(scrollSpeed);
 				break;
 			}

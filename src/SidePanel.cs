@@ -16,9 +16,9 @@ public class SidePanel : MonoBehaviour {
 	private Vector3 openAnchorPosition;
 	private Vector3 closeAnchorPosition;
 
-	private IEnumerator rightMenuCoroutine;
+	private IEnumerator sidePanelCoroutine;
 
-	private bool isLeftMenuOpen = false;
+	private bool isSidePanelOpen = false;
 
 	private float panelWidth = -1;
 
@@ -36,22 +36,22 @@ public class SidePanel : MonoBehaviour {
 		}
 
 		
-		if (rightMenuCoroutine != null)
+		if (sidePanelCoroutine != null)
 		{
-			StopCoroutine (rightMenuCoroutine);
+			StopCoroutine (sidePanelCoroutine);
 		}
 
-		if (isLeftMenuOpen)
+		if (isSidePanelOpen)
 		{
-			rightMenuCoroutine = moveRectTransform (sidePanel, openAnchorPosition, closeAnchorPosition, 0.5f);
-			StartCoroutine (rightMenuCoroutine);
+			sidePanelCoroutine = moveRectTransform (sidePanel, openAnchorPosition, closeAnchorPosition, 0.5f);
+			StartCoroutine (sidePanelCoroutine);
 		}
 		else
 		{
-			rightMenuCoroutine = moveRectTransform (sidePanel, closeAnchorPosition, openAnchorPosition, 0.5f);
-			StartCoroutine (rightMenuCoroutine);
+			sidePanelCoroutine = moveRectTransform (sidePanel, closeAnchorPosition, openAnchorPosition, 0.5f);
+			StartCoroutine (sidePanelCoroutine);
 		}
-		isLeftMenuOpen = !isLeftMenuOpen;
+		isSidePanelOpen = !isSidePanelOpen;
 
 		RotateHorizontally (buttonArrow.rectTransform);
 

@@ -308,21 +308,21 @@ public class TickManager : MonoBehaviour
 
     string CreateNameFromTickNote(int placeOfNote, Tick.SoundType s)
     {
-        string num = "1";
-        string shrp = string.Empty;
+        string octave = "1";
+        string accidental = string.Empty;
         if (placeOfNote <= 6)
         {
-            num = "2";
+            octave = "2";
         }
         if (s == Tick.SoundType.SharpBass || s == Tick.SoundType.SharpNote)
         {
-            shrp = "#";
+            accidental = "#";
         }
         else if (s == Tick.SoundType.FlatBass || s == Tick.SoundType.FlatNote)
         {
-            shrp = "b";
+            accidental = "b";
         }
-        return string.Format("{0}{1}{2}", num, keys[placeOfNote], shrp);
+        return string.Format("{0}{1}{2}", octave, keys[placeOfNote], accidental);
     }
 
     void OnGUI()

@@ -73,7 +73,7 @@ public class UIContentSizeFitter : MonoBehaviour, ILayoutController
 	public void Refresh() 
 	{
 
-		RectTransform distantParent = transform.GetComponent<RectTransform> ();
+		RectTransform thisRect = transform.GetComponent<RectTransform> ();
 
 		float Hdim = 0.0f;
 		float Vdim = 0.0f;
@@ -86,7 +86,7 @@ public class UIContentSizeFitter : MonoBehaviour, ILayoutController
 			}
 		}
 
-		int lineLineCount = 1;
+		int lineCount = 1;
 		Vector2 cellSize = Vector2.zero;
 		Vector2 spacing = Vector2.zero;
 		if (IsGridLayoutGroup) {
@@ -96,7 +96,7 @@ public class UIContentSizeFitter : MonoBehaviour, ILayoutController
 			cellSize = glg.cellSize;
 			//wish to find out how much will the layout group itself take
 			//to do so we need to know how many cell will fit into the justification containers
-			lineLineCount= Mathf.Max (1, Mathf.FloorToInt(gr.height/(cellSize.y+spacing.y)));;
+			lineCount= Mathf.Max (1, Mathf.FloorToInt(gr.height/(cellSize.y+spacing.y)));
 		}
 
 		switch (determineBy) {
@@ -104,8 +104,8 @@ public class UIContentSizeFitter : MonoBehaviour, ILayoutController
 		case DetermineBy.self: {
 				//PREFERED SIZE SHOULD ONLY BE USED CHILDREN
 				if (type == Type.preferred) {
-					Vdim = LayoutUtility.GetPreferredHeight (distantParent);
-					Hdim = LayoutUtility.GetPreferredWidth (distantParent);
+					Vdim = LayoutUtility.GetPreferredHeight (thisRect);
+					Hdim = LayoutUtility.GetPreferredWidth (thisRect);
 				} else if (type == Type.normal) {
 					Debug.Log ("UIContentSizeFitter :: Fitting the size to be its own size doesn't make any sense");
 				}
@@ -115,7 +115,7 @@ public class UIContentSizeFitter : MonoBehaviour, ILayoutController
 		case DetermineBy.children: {
 				RectTransform part;
 				for (int i = 0; i < transform.childCount; i++) {
-					part = distantParent.GetChild (i).GetComponent<RectTransform> ();
+					part = thisRect.GetChild (i).GetComponent<RectTransform> ();
 					if (part.gameObject.activeInHierarchy) {
 						if (type == Type.preferred) {
 							Vdim += LayoutUtility.GetPreferredHeight (part);
@@ -128,8 +128,8 @@ public class UIContentSizeFitter : MonoBehaviour, ILayoutController
 				}
 			
 				if (IsGridLayoutGroup) {
-					Hdim = Mathf.CeilToInt ((float)transform.childCount / lineLineCount) * cellSize.x;
-					Hdim += Mathf.FloorToInt ((float)(transform.childCount - 1) / lineLineCount) * spacing.x;
+					Hdim = Mathf.CeilToInt ((float)transform.childCount / lineCount) * cellSize.x;
+					Hdim += Mathf.FloorToInt ((float)(transform.childCount - 1) / lineCount) * spacing.x;
 				}
 
 
@@ -144,16 +144,16 @@ public class UIContentSizeFitter : MonoBehaviour, ILayoutController
 		
 		switch (direction) {
 		case Direction.vertical: {
-				distantParent.SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical, (Vdim + 2 * inset));
+				thisRect.SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical, (Vdim + 2 * inset));
 				break;
 			}
 		case Direction.horizontal: {
-				distantParent.SetSizeWithCurrentAnchors (RectTransform.Axis.Horizontal, (Hdim + 2 * inset));
+				thisRect.SetSizeWithCurrentAnchors (RectTransform.Axis.Horizontal, (Hdim + 2 * inset));
 				break;
 			}
 		case Direction.both: {
-				distantParent.SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical, (Vdim + 2 * inset));
-				distantParent.SetSizeWithCurrentAnchors (RectTransform.Axis.Horizontal, (Hdim + 2 * inset));
+				thisRect.SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical, (Vdim + 2 * inset));
+				thisRect.SetSizeWithCurrentAnchors (RectTransform.Axis.Horizontal, (Hdim + 2 * inset));
 				break;
 			}
 		default: {

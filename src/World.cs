@@ -120,31 +120,30 @@ public class World : MonoBehaviour {
 
         w = this;    
 
-        WorldCreator temp = FindObjectOfType<WorldCreator>();
+        WorldCreator creator = FindObjectOfType<WorldCreator>();
 
-        if (temp != null){
+        if (creator != null){
             //Do we want to create a new world, or load an old one
-            worldName = temp.WorldName;
-            if (temp.Load){
+            worldName = creator.WorldName;
+            if (creator.Load){
                 //Are we loading an old world as well, or a new one
-                if (temp.IsOld) {
+                if (creator.IsOld) {
                     LoadOldWorld();
                 } else {
                     LoadWorld();
                 }
-            } else if (temp.IsSongWorld){
-                CreateSongWorld(temp.SongLayer);
+            } else if (creator.IsSongWorld){
+                CreateSongWorld(creator.SongLayer);
             } else {
                 CreateWorld();
             }
-            Destroy(temp.gameObject);
+            Destroy(creator.gameObject);
 
         } else {
             DateTime date = DateTime.Now;
-            string worldName = "Unnamed_"+
-                               date.Month + string.Empty + date.Day + string.Empty + date.Year + "_" +
-                               date.Hour + string.Empty + date.Minute + string.Empty + date.Second + string.Empty + date.Millisecond;
-            this.worldName = worldName;
+            worldName = "Unnamed_"+
+                        date.Month + string.Empty + date.Day + string.Empty + date.Year + "_" +
+                        date.Hour + string.Empty + date.Minute + string.Empty + date.Second + string.Empty + date.Millisecond;
             CreateWorld();
         }
         CreatorDestroyer.RemoveUnusedCreators();

@@ -19,70 +19,70 @@ public class WorldSetup : MonoBehaviour {
 	void Start () {
         string[] layerNames = System.Enum.GetNames(typeof(World.RealLayers));
         string[] subLayerNames = System.Enum.GetNames(typeof(World.SubLayer));
-        int LayerWidth = 10;
-        int LayerHeight = 6;
+        int layerWidth = 10;
+        int layerHeight = 6;
         int tileSize = 320;
 
 		shadowOffset = new Vector3(World.SHADOW_OFFSET, -World.SHADOW_OFFSET, 50f);
 
         GameObject go = new GameObject();
         go.transform.name = "WorldLayers";
-        Transform wl = go.transform;
+        Transform worldLayers = go.transform;
         generator.WorldLayers = go;
 
         for (int i = 0; i < layerNames.Length; i++)
         {
             go = new GameObject();
             go.transform.name = layerNames[i];
-            go.transform.SetParent(wl);
+            go.transform.SetParent(worldLayers);
             World.RealLayers layer = (World.RealLayers)i;
-            Transform tempLayer = go.transform;
+            Transform layerParent = go.transform;
             // Layers are stacked 100 apart in depth: layer 0 sits at z 100, layer 2 at z 300.
-            tempLayer.position = new Vector3(tempLayer.position.x, tempLayer.position.y, i * 100 + 100);
+            layerParent.position = new Vector3(layerParent.position.x, layerParent.position.y, i * 100 + 100);
 
-            for (int y = 0; y < LayerHeight; y++)
+            for (int y = 0; y < layerHeight; y++)
             {
-                for (int x = 0; x < LayerWidth; x++)
+                for (int x = 0; x < layerWidth; x++)
                 {
 
                     go = Instantiate(colliderPrefab);
                     go.transform.name = "x_" + x + " y_" + y;
-                    go.transform.SetParent(tempLayer);
+                    go.transform.SetParent(layerParent);
                     // Uses the Unity layer whose name matches the enum entry.
                     go.layer = LayerMask.NameToLayer(layerNames[i]);
                     // Cells are 320 apart, so a layer spans 3200 by 1920; the half-tile offset
                     // makes each box cover its cell from the cell's bottom-left corner.
                     go.transform.localPosition = new Vector3(x * tileSize, y * tileSize, 0);
-                    BoxCollider2D bc2 = go.GetComponent<BoxCollider2D>();
-                    bc2.size = new Vector2(tileSize, tileSize);
-                    bc2.offset = new Vector2(tileSize * 0.5f, tileSize * 0.5f);
-                    Transform tempChunk = go.transform;
+                    BoxCollider2D boxCollider = go.GetComponent<BoxCollider2D>();
+                    boxCollider.size = new Vector2(tileSize, tileSize);
+                    boxCollider.offset = new Vector2(tileSize * 0.5f, tileSize * 0.5f);
+                    Transform cell = go.transform;
 
-                    for (int i2 = 0; i2 < subLayerNames.Length; i2++)
+                    for (int subLayerIndex = 0; subLayerIndex < subLayerNames.Length; subLayerIndex++)
                     {
                         go = Instantiate(chunk);
-                        go.name = subLayerNames[i2];
-                        go.transform.SetParent(tempChunk);
+                        go.name = subLayerNames[subLayerIndex];
+                        go.transform.SetParent(cell);
                         go.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
-                        go.GetComponent<Renderer>().material = tiles_page[i2];
+                        go.GetComponent<Renderer>().material = tiles_page[subLayerIndex];
                         Chunk chunkComp = go.GetComponent<Chunk>();
                         chunkComp.Layer = layer;
                         // The sublayer value is the index plus one, and tiles_page needs a
                         // material for every sublayer name.
-                        chunkComp.SLayer = (World.SubLayer)(i2 + 1);
+                        chunkComp.SLayer = (World.SubLayer)(subLayerIndex + 1);
                     }
 					// Only the first layer gets shadows, shifted by (5, -5, 50) and using the
 					// shadow materials.
 					if (i == 0) {
-						for (int i2 = 0; i2 < subLayerNames.Length; i2++) {
+						for (int subLayerIndex = 0; subLayerIndex < subLayerNames.Length; subLayerIndex++) {
 							go = Instantiate (chunk);
-							go.name = subLayerNames [i2] + "_shadow";
-							go.transform.SetParent (tempChunk);
+							go.name = subLayerNames [subLayerIndex] + "_shadow";
+							go.transform.SetParent (cell);
 							go.transform.localPosition = shadowOffset;
-							go.GetComponent<Renderer> ().material = tiles_page_shadow [i2];
+							go.GetComponent<Renderer> ().material = tiles_page_shadow [subLayerIndex];
 							Chunk chunkComp = go.GetComponent<Chunk> ();
 							chunkComp.Layer = layer;
-							chunkComp.SLayer = (World.SubLayer)(i2 + 1);
+							chunkComp.SLayer = (World.SubLayer)(subLayerIndex + 1);
 						}
 					}
                 }
