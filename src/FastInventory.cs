@@ -21,17 +21,16 @@ public class FastInventory : MonoBehaviour {
 	//Use to replace an item from the normal inventory, into the fast iventory.
 	public void SetActiveItem (Item item) {
 		if (item.Name == Item.EMPTY_ITEM_NAME) {
-			IconButton eb = eraserButton.GetComponent<IconButton> ();
 			if (destroyer == true) {
 				if (destroyerLayer != World.RealLayers.block) {
 					Player.instance.SetDestroyer (World.RealLayers.block);
 					destroyerLayer = World.RealLayers.block;
-					eb.IconPosition = new Vector2 (16, 19);
+					eraserButton.IconPosition = new Vector2 (16, 19);
 					this.activeItemName.text = "Block eraser";
 				} else {
 					Player.instance.SetDestroyer (World.RealLayers.background);
 					destroyerLayer = World.RealLayers.background;
-					eb.IconPosition = new Vector2 (17, 19);
+					eraserButton.IconPosition = new Vector2 (17, 19);
 					this.activeItemName.text = "Background eraser";
 				}
 			} else {

@@ -20,8 +20,7 @@ public class SongToWorld : MonoBehaviour
 
     public void CreateWorld(string worldName, Tick[] ticks)
     {
-        GameObject tempObj = new GameObject();
-        WorldCreator wc = tempObj.AddComponent<WorldCreator>();
+        WorldCreator wc = new GameObject().AddComponent<WorldCreator>();
 
         int[,] tickIds = new int[World.WORLD_WIDTH, World.WORLD_HEIGHT];
         for (int x = 0; x < World.WORLD_WIDTH; x++)

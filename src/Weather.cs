@@ -13,8 +13,7 @@ public class Weather : MonoBehaviour {
     }
 
     public void SetWeatherById(int id) {
-        Image component = GetComponent<Image>();
-        component.sprite = weathers[id];
+        GetComponent<Image>().sprite = weathers[id];
         weatherIndex = id;
         weatherRenderer.sprite = weathers[id];
     }

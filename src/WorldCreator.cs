@@ -271,7 +271,6 @@ public class WorldCreator : MonoBehaviour {
                 button.onClick.RemoveAllListeners();
                 button.onClick.AddListener(() =>
                 {
-                    WorldCreator wc = FindObjectOfType<WorldCreator>();
                     WorldName = currentLP.WorldName;
                     Load = true;
                     IsOld = true;
