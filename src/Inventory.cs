@@ -33,8 +33,8 @@ public class Inventory : MonoBehaviour {
 		}
 
         inventoryGrids.GetChild(currentActivePanelId).gameObject.SetActive(false);
-        GameObject obj =inventoryGrids.GetChild(id).gameObject;
-        obj.SetActive(true);
+        GameObject activeGrid =inventoryGrids.GetChild(id).gameObject;
+        activeGrid.SetActive(true);
 
 		if (isMenuIconButton) 
 		{
@@ -55,8 +55,8 @@ public class Inventory : MonoBehaviour {
 			iconButton2.color = activePanelButtonColor;
 		}
 
-        upButton.SetGridScrollRect(obj.GetComponent<GridScrollRect>());
-        downButton.SetGridScrollRect(obj.GetComponent<GridScrollRect>());
+        upButton.SetGridScrollRect(activeGrid.GetComponent<GridScrollRect>());
+        downButton.SetGridScrollRect(activeGrid.GetComponent<GridScrollRect>());
 
 		currentActivePanelId = id;
     }

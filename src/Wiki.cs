@@ -11,15 +11,15 @@ public class Wiki : MonoBehaviour {
 
     public void GetInfo()
     {
-        var ifText = _inputField.text.ToUpper();
-        if(ifText==string.Empty)
+        var prefix = _inputField.text.ToUpper();
+        if(prefix==string.Empty)
             return;
 
         var namesFittingRoom = GetNamesFromTextAsset(_fittingRoomDatabase);
-        var result           = namesFittingRoom.Where(item => item.ToUpper().StartsWith(ifText)).ToList();
+        var result           = namesFittingRoom.Where(item => item.ToUpper().StartsWith(prefix)).ToList();
         
         var namesWorldPlanner = GetNamesFromTextAsset(_worldPlannerDatabase, ';');
-        var tmpResult         = namesWorldPlanner.Where(item => item.ToUpper().StartsWith(ifText)).ToList();
+        var tmpResult         = namesWorldPlanner.Where(item => item.ToUpper().StartsWith(prefix)).ToList();
         result.InsertRange(result.Count, tmpResult);
         result.Sort();
         
